@@ -1,0 +1,19 @@
+using System.Data.SqlTypes;
+using Microsoft.SqlServer.Types;
+using NetTopologySuite.Geometries;
+using NetTopologySuite.Index.Strtree;
+
+namespace DalreNia.Core
+{
+    internal enum IsoTrackDirection
+    {
+        Left,
+        Top,
+        Right,
+        Bottom,
+        /// <summary>
+        /// Marks a trace that can go no further.
+        /// </summary>
+        Death,
+    }
+}
