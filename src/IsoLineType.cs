@@ -1,0 +1,8 @@
+namespace DalreNia.Core
+{
+    public enum IsoLineType
+    {
+        LinesOnly,
+        FilledPolygon,
+    }
+}

@@ -1,0 +1,7 @@
+namespace DalreNia.Core
+{
+    public enum ShapeValidationMode
+    {
+        Simple,
+    }
+}
