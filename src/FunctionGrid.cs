@@ -518,7 +518,7 @@ namespace DalreNia.Core
                 {
                     if (!(IsBoundaryRow(lowwerColumnIndex, upperColumnIndex, rowIndex - 1)
                         && IsBoundaryColumn(rowIndex - 1, rowIndex, lowwerColumnIndex)
-                        && IsBoundaryColumn(rowIndex - 1, rowIndex, lowwerColumnIndex)))
+                        && IsBoundaryColumn(rowIndex - 1, rowIndex, upperColumnIndex)))
                     {
                         canEnter = true;
                     }
@@ -539,7 +539,7 @@ namespace DalreNia.Core
                 {
                     if (!(IsBoundaryRow(lowwerColumnIndex, upperColumnIndex, rowIndex - 1)
                         && IsBoundaryColumn(rowIndex - 1, rowIndex, lowwerColumnIndex)
-                        && IsBoundaryColumn(rowIndex - 1, rowIndex, lowwerColumnIndex)))
+                        && IsBoundaryColumn(rowIndex - 1, rowIndex, upperColumnIndex)))
                     {
                         canEnter = true;
                     }
