@@ -341,14 +341,11 @@ namespace DalreNia.Core
         private void CreateFunctionGrid(GridCell[,] grid, double noDataValue)
         {
             // 在无效值基础上，若无效值位于网格数组非边界处，那么需要将附近的行列通道过滤器全部设置为true，不能通过；
-            // 在无效值位于边界处，无需任何操作，本身是不通过的。
+            // 若无效值位于边界或角点处，同样需要将其附近朝向网格内部的行列通道过滤器设置为true。
             CreateFunctionGrid(grid);
-            // Only interior points are scanned, so the edge-and-corner branches below are not
-            // reached from this loop. The outer edges are already boundaries from
-            // CreateFunctionGrid(grid).
-            for (int rowIndex = 1; rowIndex < RowCount - 1; rowIndex++)
+            for (int rowIndex = 0; rowIndex < RowCount; rowIndex++)
             {
-                for (int ColumnIndex = 1; ColumnIndex < ColumnCount - 1; ColumnIndex++)
+                for (int ColumnIndex = 0; ColumnIndex < ColumnCount; ColumnIndex++)
                 {
                     if (grid[rowIndex, ColumnIndex].Value == noDataValue)
                     {
