@@ -4,13 +4,13 @@ namespace DalreNia.Core
 {
    /// <summary>
    /// Picks the side by which a contour track leaves a cell, given the side it came in by.
-   /// Instances keep state, so one instance's saddle cap covers every cell it handles.
+   /// Instances keep state only while one saddle is being settled, so one may follow a whole line.
    /// </summary>
    internal class ExitSelector
    {
       /// <summary>
-      /// Counts every saddle resolution over the lifetime of this instance. Only the constructor
-      /// sets it, so it is never reset between cells.
+      /// Counts the saddle resolutions nested in the one being settled; each gives its count back
+      /// when it returns.
       /// </summary>
       private int diagonalTrackCounter;
       public ExitSelector()
@@ -257,9 +257,10 @@ namespace DalreNia.Core
       {
          this.diagonalTrackCounter++;
          // The quarters are checked through CheckExit, and a quarter can itself be a saddle. The
-         // cap of 10 calls bounds that recursion, and past it every saddle turns a fixed way.
+         // cap of 10 nested calls bounds that recursion, and past it a quarter turns a fixed way.
          if (this.diagonalTrackCounter > 9)
          {
+            this.diagonalTrackCounter--;
             return ExitSelector.MaxDiagonalTrack(enterDirection);
          }
          double valueLeft = 0.0;
@@ -306,6 +307,7 @@ namespace DalreNia.Core
                result = this.IntoFarRightSubdivision(destRect, enterDirection, enterValue);
             }
          }
+         this.diagonalTrackCounter--;
          return result;
       }
       /// <summary>

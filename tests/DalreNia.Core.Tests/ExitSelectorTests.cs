@@ -31,8 +31,14 @@ namespace DalreNia.Core.Tests
         public void CheckExit_SettlesASaddleByTheHalfOfTheEntryEdgeThatWasCrossed(double level, string expected)
         {
             // High corners top left and bottom right: entering from the left, a crossing in the
-            // upper half turns to the top edge, one in the lower half to the bottom edge.
-            Assert.Equal(Enum.Parse<IsoTrackDirection>(expected), Exit(10, 0, 10, 0, IsoTrackDirection.Left, level));
+            // upper half turns to the top edge, one in the lower half to the bottom edge. One
+            // selector follows a whole line, so it settles every saddle that line meets alike.
+            ExitSelector selector = new ExitSelector();
+            IsoValueRectangle cell = new IsoValueRectangle() { TopLeft = 10, RightTop = 0, BottomRight = 10, LeftBottom = 0 };
+            for (int saddle = 0; saddle < 12; saddle++)
+            {
+                Assert.Equal(Enum.Parse<IsoTrackDirection>(expected), selector.CheckExit(cell, IsoTrackDirection.Left, level));
+            }
         }
 
         [Fact]
