@@ -14,12 +14,6 @@ namespace DalreNia.Core
     /// </summary>
     public class SqlTypesIsoLineLayer : InMemoryGridIsoLineLayer
     {
-        /// <summary>
-        /// Shared by every call, so two GetIsoFeatures calls running at once would share one
-        /// countdown of pending average jobs.
-        /// </summary>
-        private static int ResultFeaturesCount;
-
         public SqlTypesIsoLineLayer(GridCell[,] gridMatrix, IEnumerable<double> isoLineLevels) : base(gridMatrix, isoLineLevels)
         {
         }
@@ -214,16 +208,14 @@ namespace DalreNia.Core
 
             if (features.Count > 0)
             {
-                ManualResetEvent resetEvent = new ManualResetEvent(false);
-                ResultFeaturesCount = features.Count;
+                using CountdownEvent resetEvent = new CountdownEvent(features.Count);
                 for (int i = 0; i < features.Count; i++)
                 {
                     object[] paras = new object[] { sTRtree, features[i], geometries[i], dataValueColumnName, resetEvent };
                     ThreadPool.QueueUserWorkItem(new WaitCallback(GenerateEachPolygonAverageValue), paras);
                 }
-                // Blocks until the last work item signals. The features.Count check matters,
-                // because with no features nothing would ever signal.
-                resetEvent.WaitOne();
+                // Blocks until the last work item of this call signals.
+                resetEvent.Wait();
             }
         }
 
@@ -232,7 +224,7 @@ namespace DalreNia.Core
             object[] paras = obj as object[];
 
             STRtree<object> sTRtree = paras[0] as STRtree<object>;
-            ManualResetEvent resetEvent = paras[4] as ManualResetEvent;
+            CountdownEvent resetEvent = paras[4] as CountdownEvent;
 
             Feature feature = paras[1] as Feature;
 
@@ -278,10 +270,7 @@ namespace DalreNia.Core
             }
 
             // Only the last work item to finish sets the event.
-            if (Interlocked.Decrement(ref ResultFeaturesCount) == 0)
-            {
-                resetEvent.Set();
-            }
+            resetEvent.Signal();
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading.Tasks;
 using DalreNia.Core;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.IO;
@@ -9,8 +10,6 @@ using Xunit;
 
 namespace DalreNia.Core.Tests
 {
-    // One class, so that its tests run one after another: concurrent GetIsoFeatures calls share
-    // the layer's static countdown.
     public class SqlTypesIsoLineLayerTests
     {
         private const double NoData = -9999;
@@ -100,14 +99,19 @@ namespace DalreNia.Core.Tests
         public void FilledPolygon_GivesBandsThatTileTheGridAndHoldTheMeanOfTheCellsTheyTouch()
         {
             GridCell[,] grid = Hill();
-            Collection<Feature> bands = Features(grid, IsoLineType.FilledPolygon);
+            // Several calls at once, as each waits for its own averages.
+            Task<Collection<Feature>>[] calls = Enumerable.Range(0, 8).Select(_ => Task.Run(() => Features(grid, IsoLineType.FilledPolygon))).ToArray();
+            Assert.True(Task.WaitAll(calls, TimeSpan.FromSeconds(30)));
 
-            List<Geometry> shapes = AssertBandsTileTheOutline(bands);
-            for (int i = 0; i < bands.Count; i++)
+            foreach (Collection<Feature> bands in calls.Select(c => c.Result))
             {
-                List<double> touched = grid.Cast<GridCell>().Where(c => shapes[i].Intersects(new Point(c.CenterX, c.CenterY))).Select(c => c.Value).ToList();
-                Assert.NotEmpty(touched);
-                Assert.Equal(touched.Average(), double.Parse(bands[i].ColumnValues["Value"]), 9);
+                List<Geometry> shapes = AssertBandsTileTheOutline(bands);
+                for (int i = 0; i < bands.Count; i++)
+                {
+                    List<double> touched = grid.Cast<GridCell>().Where(c => shapes[i].Intersects(new Point(c.CenterX, c.CenterY))).Select(c => c.Value).ToList();
+                    Assert.NotEmpty(touched);
+                    Assert.Equal(touched.Average(), double.Parse(bands[i].ColumnValues["Value"]), 9);
+                }
             }
         }
 
