@@ -111,7 +111,7 @@ namespace DalreNia.Core
             }
 
             extensionGrid[0, 0] = new GridCell(extensionGrid[1, 1].CenterX - xOffset, extensionGrid[1, 1].CenterY + yOffset, minValue);
-            extensionGrid[gridRows - 1, 0] = new GridCell(extensionGrid[gridRows - 2, 1].CenterX - xOffset, extensionGrid[gridRows - 2, 1].CenterY + yOffset, minValue);
+            extensionGrid[gridRows - 1, 0] = new GridCell(extensionGrid[gridRows - 2, 1].CenterX - xOffset, extensionGrid[gridRows - 2, 1].CenterY - yOffset, minValue);
             extensionGrid[0, gridColumns - 1] = new GridCell(extensionGrid[1, gridColumns - 2].CenterX + xOffset, extensionGrid[1, gridColumns - 2].CenterY + yOffset, minValue);
             extensionGrid[gridRows - 1, gridColumns - 1] = new GridCell(extensionGrid[gridRows - 2, gridColumns - 2].CenterX + xOffset, extensionGrid[gridRows - 2, gridColumns - 2].CenterY - yOffset, minValue);
 
