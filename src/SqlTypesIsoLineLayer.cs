@@ -68,9 +68,9 @@ namespace DalreNia.Core
             {
                 for (int j = 0; j < grid.GetLength(1); j++)
                 {
-                    // Original cells are stored by reference, so later edits to their values also
-                    // change the caller's grid.
-                    extensionGrid[i + 1, j + 1] = grid[i, j];
+                    // Original cells are copied, so later edits to their values leave the caller's
+                    // grid as it was.
+                    extensionGrid[i + 1, j + 1] = new GridCell(grid[i, j].CenterX, grid[i, j].CenterY, grid[i, j].Value);
 
                     if (grid[i, j].Value > maxValue)
                     {

@@ -175,7 +175,10 @@ namespace DalreNia.Core.Tests
         [Fact]
         public void FilledPolygon_StillTilesTheGridRoundNoDataPoints()
         {
-            AssertBandsTileTheOutline(Features(Hill((2, 3), (0, 4)), IsoLineType.FilledPolygon, NoData));
+            GridCell[,] grid = Hill((2, 3), (0, 4));
+            AssertBandsTileTheOutline(Features(grid, IsoLineType.FilledPolygon, NoData));
+            // The caller's grid keeps its values.
+            Assert.Equal(Hill((2, 3), (0, 4)).Cast<GridCell>().Select(c => c.Value), grid.Cast<GridCell>().Select(c => c.Value));
         }
     }
 }
