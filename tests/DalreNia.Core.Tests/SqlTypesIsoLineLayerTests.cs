@@ -96,14 +96,14 @@ namespace DalreNia.Core.Tests
         }
 
         [Fact]
-        public void FilledPolygon_GivesBandsThatTileTheGridAndHoldTheMeanOfTheCellsTheyTouch()
+        public async Task FilledPolygon_GivesBandsThatTileTheGridAndHoldTheMeanOfTheCellsTheyTouch()
         {
             GridCell[,] grid = Hill();
             // Several calls at once, as each waits for its own averages.
             Task<Collection<Feature>>[] calls = Enumerable.Range(0, 8).Select(_ => Task.Run(() => Features(grid, IsoLineType.FilledPolygon))).ToArray();
-            Assert.True(Task.WaitAll(calls, TimeSpan.FromSeconds(30)));
+            Collection<Feature>[] results = await Task.WhenAll(calls).WaitAsync(TimeSpan.FromSeconds(30));
 
-            foreach (Collection<Feature> bands in calls.Select(c => c.Result))
+            foreach (Collection<Feature> bands in results)
             {
                 List<Geometry> shapes = AssertBandsTileTheOutline(bands);
                 for (int i = 0; i < bands.Count; i++)
