@@ -50,7 +50,6 @@ namespace DalreNia.Core
       /// </summary>
       private static int CheckExitStatus(IsoValueRectangle diffValueRect)
       {
-         int result;
          // Precondition: the entry-edge corners must lie on opposite sides of the level. Otherwise
          // the track could not have crossed that edge.
          if ((diffValueRect.TopLeft > 0.0 && diffValueRect.LeftBottom > 0.0) || (diffValueRect.TopLeft < 0.0 && diffValueRect.LeftBottom < 0.0))
@@ -61,13 +60,11 @@ namespace DalreNia.Core
          // than guessed.
          if (diffValueRect.BottomRight == 0.0 || diffValueRect.RightTop == 0.0 || diffValueRect.TopLeft == 0.0)
          {
-            result = -1;
-            return result;
+            return -1;
          }
          if (diffValueRect.LeftBottom == 0.0)
          {
-            result = -1;
-            return result;
+            return -1;
          }
          // The two branches mirror each other. Flipping all signs gives the same exit, so the code
          // only cares where the sign changes.
@@ -75,50 +72,41 @@ namespace DalreNia.Core
          {
             if (diffValueRect.RightTop > 0.0 && diffValueRect.BottomRight > 0.0)
             {
-               result = 2;
-               return result;
+               return 2;
             }
             if (diffValueRect.RightTop > 0.0 && diffValueRect.BottomRight < 0.0)
             {
-               result = 1;
-               return result;
+               return 1;
             }
             if (diffValueRect.RightTop < 0.0 && diffValueRect.BottomRight < 0.0)
             {
-               result = 0;
-               return result;
+               return 0;
             }
             if (diffValueRect.RightTop < 0.0 && diffValueRect.BottomRight > 0.0)
             {
-               result = 3;
-               return result;
+               return 3;
             }
          }
          else
          {
             if (diffValueRect.RightTop < 0.0 && diffValueRect.BottomRight < 0.0)
             {
-               result = 2;
-               return result;
+               return 2;
             }
             if (diffValueRect.RightTop < 0.0 && diffValueRect.BottomRight > 0.0)
             {
-               result = 1;
-               return result;
+               return 1;
             }
             if (diffValueRect.RightTop > 0.0 && diffValueRect.BottomRight > 0.0)
             {
-               result = 0;
-               return result;
+               return 0;
             }
             if (diffValueRect.RightTop > 0.0 && diffValueRect.BottomRight < 0.0)
             {
-               result = 3;
-               return result;
+               return 3;
             }
          }
-         result = 0;
-         return result;
+         return 0;
       }
       /// <summary>
       /// Entry from the left needs no rotation. The corner differences map straight into the
@@ -294,7 +282,7 @@ namespace DalreNia.Core
             result = this.IntoNearLeftSubdivision(destRect, enterDirection, enterValue);
             // A straight run across the near quarter means the track reaches the far quarter on
             // the same side. The exit found there replaces the near result.
-            if (ExitSelector.isOppositeDirection(enterDirection, result))
+            if (ExitSelector.IsOppositeDirection(enterDirection, result))
             {
                result = this.IntoFarLeftSubdivision(destRect, enterDirection, enterValue);
             }
@@ -302,7 +290,7 @@ namespace DalreNia.Core
          else
          {
             result = this.IntoNearRightSubdivision(destRect, enterDirection, enterValue);
-            if (ExitSelector.isOppositeDirection(enterDirection, result))
+            if (ExitSelector.IsOppositeDirection(enterDirection, result))
             {
                result = this.IntoFarRightSubdivision(destRect, enterDirection, enterValue);
             }
@@ -414,7 +402,7 @@ namespace DalreNia.Core
          }
          return this.CheckExit(subRect, enterDirection, enterValue);
       }
-      private static bool isOppositeDirection(IsoTrackDirection enterDir, IsoTrackDirection exitDir)
+      private static bool IsOppositeDirection(IsoTrackDirection enterDir, IsoTrackDirection exitDir)
       {
          return (enterDir == IsoTrackDirection.Left && exitDir == IsoTrackDirection.Right) || (enterDir == IsoTrackDirection.Top && exitDir == IsoTrackDirection.Bottom) || (enterDir == IsoTrackDirection.Right && exitDir == IsoTrackDirection.Left) || (enterDir == IsoTrackDirection.Bottom && exitDir == IsoTrackDirection.Top);
       }
