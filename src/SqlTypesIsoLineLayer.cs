@@ -25,7 +25,7 @@ namespace DalreNia.Core
 
         public static Collection<Feature> GetIsoFeatures(GridCell[,] gridMatrix, IEnumerable<double> isoLineLevels, string dataValueColumnName, IsoLineType isoLineType, double noDataValue)
         {
-            Collection<Feature> retults;
+            Collection<Feature> results;
             double minValue = 0;
             if (isoLineType == IsoLineType.FilledPolygon)
             {
@@ -37,14 +37,14 @@ namespace DalreNia.Core
                 // Scans the padded grid so that contours close around the border instead of ending
                 // open at the grid edge.
                 List<LevelLines> isoLine = GetIsoLine(extensionGrid, isoLineLevels, noDataValue);
-                retults = GetFeaturesWithPolygon(isoLine, gridMatrix, gridGeometry, dataValueColumnName);
+                results = GetFeaturesWithPolygon(isoLine, gridMatrix, gridGeometry, dataValueColumnName);
             }
             else
             {
-                retults = IsoLineLayer.GetIsoFeatures(gridMatrix, isoLineLevels, dataValueColumnName, isoLineType, noDataValue);
+                results = IsoLineLayer.GetIsoFeatures(gridMatrix, isoLineLevels, dataValueColumnName, isoLineType, noDataValue);
             }
 
-            return retults;
+            return results;
         }
 
         /// <summary>
@@ -125,25 +125,20 @@ namespace DalreNia.Core
         private static List<LevelLines> GetIsoLine(GridCell[,] gridPoints, IEnumerable<double> levels, double noDataValue)
         {
             List<LevelLines> results = new List<LevelLines>();
-            try
+            GridScanner scanner = new GridScanner();
+
+            List<double> isoLineLevels = new List<double>(levels);
+
+            Task[] allTasks = new Task[isoLineLevels.Count];
+            for (int i = 0; i < allTasks.Length; i++)
             {
-                GridScanner scanner = new GridScanner();
+                object[] paras = new object[] { gridPoints, isoLineLevels[i], results, noDataValue };
+                allTasks[i] = new Task(scanner.ScanGrid, paras);
 
-                List<double> isoLineLevels = new List<double>(levels);
-
-                Task[] allTasks = new Task[isoLineLevels.Count];
-                for (int i = 0; i < allTasks.Length; i++)
-                {
-                    object[] paras = new object[] { gridPoints, isoLineLevels[i], results, noDataValue };
-                    allTasks[i] = new Task(scanner.ScanGrid, paras);
-
-                    allTasks[i].Start();
-                }
-
-                Task.WaitAll(allTasks);
+                allTasks[i].Start();
             }
-            finally
-            { }
+
+            Task.WaitAll(allTasks);
             return results;
         }
 
@@ -188,7 +183,7 @@ namespace DalreNia.Core
         /// </summary>
         private static void GeneratePolygonAverageValue(Collection<Feature> features, Collection<IsoLineGeometry> geometries, GridCell[,] grid, string dataValueColumnName)
         {
-            STRtree<object> sTRtree = new STRtree<object>();
+            STRtree<object> gridPointTree = new STRtree<object>();
 
             for (int i = 0; i < grid.GetLength(0); i++)
             {
@@ -200,22 +195,22 @@ namespace DalreNia.Core
                     // Each point gets a tiny box so the tree can store it; the bounding-box query
                     // is then refined by an exact intersection test.
                     var envelope = new NetTopologySuite.Geometries.Envelope(centerX - 0.000005, centerX + 0.000005, centerY - 0.000005, centerY + 0.000005);
-                    sTRtree.Insert(envelope, new object[] { point, grid[i, j].Value });
+                    gridPointTree.Insert(envelope, new object[] { point, grid[i, j].Value });
                 }
             }
 
-            sTRtree.Build();
+            gridPointTree.Build();
 
             if (features.Count > 0)
             {
-                using CountdownEvent resetEvent = new CountdownEvent(features.Count);
+                using CountdownEvent countdown = new CountdownEvent(features.Count);
                 for (int i = 0; i < features.Count; i++)
                 {
-                    object[] paras = new object[] { sTRtree, features[i], geometries[i], dataValueColumnName, resetEvent };
-                    ThreadPool.QueueUserWorkItem(new WaitCallback(GenerateEachPolygonAverageValue), paras);
+                    object[] paras = new object[] { gridPointTree, features[i], geometries[i], dataValueColumnName, countdown };
+                    ThreadPool.QueueUserWorkItem(GenerateEachPolygonAverageValue, paras);
                 }
                 // Blocks until the last work item of this call signals.
-                resetEvent.Wait();
+                countdown.Wait();
             }
         }
 
@@ -223,14 +218,14 @@ namespace DalreNia.Core
         {
             object[] paras = obj as object[];
 
-            STRtree<object> sTRtree = paras[0] as STRtree<object>;
-            CountdownEvent resetEvent = paras[4] as CountdownEvent;
+            STRtree<object> gridPointTree = paras[0] as STRtree<object>;
+            CountdownEvent countdown = paras[4] as CountdownEvent;
 
             Feature feature = paras[1] as Feature;
 
             var bbx = feature.GetBoundingBox();
             var envelope = new NetTopologySuite.Geometries.Envelope(bbx.UpperLeftPoint.X, bbx.LowerRightPoint.X, bbx.LowerRightPoint.Y, bbx.UpperLeftPoint.Y);
-            var containGridPointDataList = sTRtree.Query(envelope);
+            var containGridPointDataList = gridPointTree.Query(envelope);
 
             double sum = 0;
             int count = 0;
@@ -240,11 +235,11 @@ namespace DalreNia.Core
                 var polygonBaseShape = (BaseShape)paras[2];
                 foreach (var item in containGridPointDataList)
                 {
-                    var temp = item as object[];
-                    if (polygonBaseShape.Intersects((BaseShape)temp[0]))
+                    var gridPointData = item as object[];
+                    if (polygonBaseShape.Intersects((BaseShape)gridPointData[0]))
                     {
                         count++;
-                        sum += (double)temp[1];
+                        sum += (double)gridPointData[1];
                     }
                 }
             }
@@ -253,11 +248,11 @@ namespace DalreNia.Core
                 var polygonIsoLineGeometry = (IsoLineGeometry)paras[2];
                 foreach (var item in containGridPointDataList)
                 {
-                    var temp = item as object[];
-                    if (polygonIsoLineGeometry.Intersects((IsoLineGeometry)temp[0]))
+                    var gridPointData = item as object[];
+                    if (polygonIsoLineGeometry.Intersects((IsoLineGeometry)gridPointData[0]))
                     {
                         count++;
-                        sum += (double)temp[1];
+                        sum += (double)gridPointData[1];
                     }
                 }
             }
@@ -270,7 +265,7 @@ namespace DalreNia.Core
             }
 
             // Only the last work item to finish sets the event.
-            resetEvent.Signal();
+            countdown.Signal();
         }
 
         /// <summary>
@@ -361,9 +356,9 @@ namespace DalreNia.Core
                         // one more band, with the level of the final band.
                         if (ringGeometries.Count == 0 && !rest.IsEmpty())
                         {
-                            Feature polygonAreaFeature2 = new Feature(rest.GetWellKnownBinary());
-                            polygonAreaFeature2.ColumnValues.Add(dataValueColumnName, polygonAreaFeature.ColumnValues[dataValueColumnName]);
-                            returnFeatures.Add(polygonAreaFeature2);
+                            Feature restFeature = new Feature(rest.GetWellKnownBinary());
+                            restFeature.ColumnValues.Add(dataValueColumnName, polygonAreaFeature.ColumnValues[dataValueColumnName]);
+                            returnFeatures.Add(restFeature);
                             returnGeometries.Add(rest);
                         }
                     }
@@ -384,23 +379,23 @@ namespace DalreNia.Core
         /// </summary>
         private static IsoLineGeometry ClipSqlGeometries(Collection<IsoLineGeometry> ringGeometries, Dictionary<IsoLineGeometry, IsoLineGeometry> geometriesDict)
         {
-            var maxGeometry = ringGeometries[ringGeometries.Count - 1];
+            var smallestRing = ringGeometries[ringGeometries.Count - 1];
             for (int i = ringGeometries.Count - 2; i >= 0; i--)
             {
-                if (ringGeometries[i].Contains(maxGeometry))
+                if (ringGeometries[i].Contains(smallestRing))
                 {
                     // The containment test uses the whole ring, while the cut changes the stored
                     // shape, so the dictionary key stays the same ring.
-                    geometriesDict[ringGeometries[i]] = geometriesDict[ringGeometries[i]].Difference(maxGeometry);
+                    geometriesDict[ringGeometries[i]] = geometriesDict[ringGeometries[i]].Difference(smallestRing);
                     break;
                 }
             }
 
-            var maxResult = geometriesDict[maxGeometry];
-            ringGeometries.Remove(maxGeometry);
-            geometriesDict.Remove(maxGeometry);
+            var smallestRingShape = geometriesDict[smallestRing];
+            ringGeometries.Remove(smallestRing);
+            geometriesDict.Remove(smallestRing);
 
-            return maxResult;
+            return smallestRingShape;
         }
     }
 }
