@@ -1,8 +1,3 @@
-using System.Data.SqlTypes;
-using Microsoft.SqlServer.Types;
-using NetTopologySuite.Geometries;
-using NetTopologySuite.Index.Strtree;
-
 namespace DalreNia.Core
 {
     internal enum IsoTrackDirection
